@@ -373,6 +373,7 @@ public class MGame_Slots: DockStation.Module {
       if(money < lstBets[0]) {
         curBetIndex = 0;
         bet = lstBets[curBetIndex];
+        totalBet = roulette.betType == Roulette.BetType.BetPerLine ? bet * lines : bet;
 
         txtBetOut.text = GetMoneyFormat(bet);
       } else {
