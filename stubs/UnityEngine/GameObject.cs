@@ -16,7 +16,7 @@ namespace UnityEngine
             this.name = name;
             Attach(components.Contains(typeof(RectTransform)) ? new RectTransform() : new Transform());
             Engine.objects.Add(this);
-            foreach (Type t in components.Where(t => t != typeof(RectTransform)))
+            foreach (Type t in components.Where(t => !typeof(Transform).IsAssignableFrom(t)))
             {
                 AddComponent(t);
             }
@@ -290,11 +290,7 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
 
@@ -304,7 +300,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
+    public sealed class WaitForEndOfFrame
     {
     }
 }
