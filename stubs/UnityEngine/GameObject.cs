@@ -73,8 +73,7 @@ namespace UnityEngine
             Component c = Attach((Component)Activator.CreateInstance(type, true));
             if (activeInHierarchy)
             {
-                Engine.Wake(c);
-                Engine.Send(c, "OnEnable");
+                Engine.Enable(c);
             }
             return c;
         }

@@ -178,10 +178,13 @@ namespace UnityEngine
         }
 
         /// Calls a script's message (Awake, Update, ...) if it has one; an exception is logged, as the engine does.
-        internal static object Send(Component target, string message)
+        internal static void Send(Component target, string message)
         {
             MethodInfo m = FindMethod(target.GetType(), message);
-            return m == null ? null : Run(() => m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, null, null));
+            if (m != null)
+            {
+                Run(() => m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, null, null));
+            }
         }
 
         internal static object Run(Func<object> call)
@@ -220,8 +223,7 @@ namespace UnityEngine
                 {
                     if (g.activeInHierarchy && !c.destroyed)
                     {
-                        Wake(c);
-                        Send(c, "OnEnable");
+                        Enable(c);
                     }
                 }
             }
@@ -243,13 +245,15 @@ namespace UnityEngine
             }
         }
 
-        internal static void Wake(Component c)
+        /// Awake the first time, then OnEnable.
+        internal static void Enable(Component c)
         {
             if (!c.awoken)
             {
                 c.awoken = true;
                 Send(c, "Awake");
             }
+            Send(c, "OnEnable");
         }
 
         internal static void Deactivate(GameObject root)
