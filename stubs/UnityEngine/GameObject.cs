@@ -100,12 +100,7 @@ namespace UnityEngine
 
         public T[] GetComponentsInChildren<T>()
         {
-            return Tree().Where(g => g.activeInHierarchy || g == this).SelectMany(g => g.components.OfType<T>()).ToArray();
-        }
-
-        private IEnumerable<GameObject> Tree()
-        {
-            return new[] { this }.Concat(transform.children.SelectMany(c => c.gameObject.Tree()));
+            return Engine.ActiveTree(this).SelectMany(g => g.components.OfType<T>()).ToArray();
         }
     }
 

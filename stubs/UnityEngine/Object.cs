@@ -200,7 +200,8 @@ namespace UnityEngine
             }
         }
 
-        private static IEnumerable<GameObject> ActiveTree(GameObject root)
+        /// The object and those below it that are active themselves.
+        internal static IEnumerable<GameObject> ActiveTree(GameObject root)
         {
             yield return root;
             foreach (Transform child in root.transform.children.ToList())
