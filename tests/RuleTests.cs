@@ -111,6 +111,12 @@ public class RuleTests
         Assert.Equal("50", Game.Text("Bet"));
         Game.Click("Bet-");
         Assert.Equal("50", Game.Text("Bet"));
+
+        Game.Play(() => PlayerPrefs.SetInt("money", 1500));
+        Game.Click("Bet+");
+        Player.Click("Spin");
+        Game.Click("Lines");
+        Assert.Equal(("1", "500"), (Game.Text("LineCount"), Game.Text("Bet")));
     }
 
     [Fact]

@@ -404,7 +404,7 @@ public class MGame_Slots: DockStation.Module {
       value = 1;
     }
     lines = value;
-    CheckBet(0);
+    CheckBet(-1);
     roulette.SetLines(lines);
 
     if(txtLines) {
