@@ -63,7 +63,7 @@ public class JobTests
 
         Assert.Same(Scene.game.screenRoulete, Scene.switcher.currentScreen);
         Assert.Contains("show \"video\"", Game.log.ToString());
-        Sprite[] sprites = Resources.LoadAll<Sprite>(@"MGame_Slots\badge sprites");
+        Sprite[] sprites = Resources.LoadAll<Sprite>("MGame_Slots/badge sprites");
         Assert.All(Scene.roulette.wheels, w => Assert.All(w.lstBadges, b => Assert.Contains(b.img.sprite, sprites)));
         Assert.Equal("10", Game.Text("LineCount"));
         Assert.Equal("500", Game.Text("Bet"));
@@ -217,11 +217,8 @@ public class JobTests
         Assert.Equal(Color.black.r, img.color.r, 2);
 
         var lamp = new GameObject("LParticles 0");
-        lamp.SetActive(false);
         ParticleSystem ps = Scene.Child<ParticleSystem>(lamp.transform, "Particles");
         var particles = lamp.AddComponent<MLighting_Flashlight_ParticleSystem>();
-        Scene.Set(particles, "ps", ps);
-        lamp.SetActive(true);
         particles.SetLight(0.5f);
         Assert.True(ps.isPlaying);
         Player.Wait(0.6f);
@@ -231,6 +228,11 @@ public class JobTests
         Assert.Equal(Color.white, ps.startColor);
 
         var moving = Scene.game.screenLobby.GetComponentInChildren<MLighting_Flashlight_Moving>();
+        Transform light = moving.GetComponentsInChildren<Image>()[0].transform;
+        moving.SetLight(false);
+        Vector3 stopped = light.localPosition;
+        Player.Wait(0.5f);
+        Assert.Equal(stopped, light.localPosition);
         EdgeCollider2D path = moving.GetComponent<EdgeCollider2D>();
         path.points = new[] { new Vector2(0, 0), new Vector2(5, 5), new Vector2(9, 9) };
         Game.Call(moving, "DoLoopPath");
@@ -246,5 +248,11 @@ public class JobTests
         Assert.Equal(new[] { "LMovingLight", "LRouletteLight", "LParticles" }, Scene.lighting.lightingGroup.Select(g => g.groupName).ToArray());
         Assert.Equal(12, Scene.lighting.lightingGroup[1].elements.Length);
         Assert.Same(particles, Scene.lighting.lightingGroup[2].elements[0]);
+
+        var added = new GameObject("LImage 0").AddComponent<MLighting_Flashlight_Image>();
+        Assert.Equal(Color.black, added.GetComponent<Image>().color);
+        added.SetLight(true);
+        Player.Wait(1);
+        Assert.Equal(Color.white.r, added.GetComponent<Image>().color.r, 2);
     }
 }

@@ -18,7 +18,7 @@ public class RuleTests
     /// </summary>
     private static int Win(params (int wheel, int row, string sprite)[] cells)
     {
-        Sprite[] sprites = Resources.LoadAll<Sprite>(@"MGame_Slots\badge sprites");
+        Sprite[] sprites = Resources.LoadAll<Sprite>("MGame_Slots/badge sprites");
         for (int w = 0; w < 5; w++)
         {
             for (int r = 0; r < 3; r++)

@@ -738,7 +738,7 @@ public class MGame_Slots: DockStation.Module {
 
   [Serializable]
   public class Roulette {
-    private const string BadgeSpritesPath = @"MGame_Slots\badge sprites";
+    private const string BadgeSpritesPath = "MGame_Slots/badge sprites";
     private const int bonusKoef = 5;
 
     public Action onFreeSpins;

@@ -15,12 +15,12 @@ public class MLighting_Flashlight_Image : MLighting_Flashlight
     /// </summary>
     protected override void Awake()
     {
-        base.Awake();
-
         if (!img)
         {
             img = GetComponent<Image>();
         }
+
+        base.Awake();
     }
 
     /// <summary>

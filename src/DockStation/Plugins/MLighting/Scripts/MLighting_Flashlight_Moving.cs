@@ -102,8 +102,6 @@ public class MLighting_Flashlight_Moving : MLighting_Flashlight
         base.LightOff();
 
         StopCoroutine("LightMoving");
-        if (gameObject.activeInHierarchy)
-            StartCoroutine("LightMoving");
     }
     /// <summary>
     /// Сброс настроек

@@ -23,9 +23,9 @@ public class MLighting_Flashlight_ParticleSystem : MLighting_Flashlight
     /// </summary>
     protected override void Awake()
     {
-        base.Awake();
-
         if (!ps) ps = GetComponentInChildren<ParticleSystem>();
+
+        base.Awake();
     }
 
     /// <summary>
