@@ -309,14 +309,14 @@ public class MGame_Slots: DockStation.Module {
   private void OnRewardSucces() {
     //reward
     AD_BONUS_REQUEST++;
-    money += 10000;
+    money += REWARD_AD;
     SoundManager.inst.Bonus_Click();
     
     if(requiredModule<MScreensSwitcher>().currentScreen == screenLobby) {
-      PopupSystem.FlowingText(tsmShopMoney, "+" + GetMoneyFormat(10000));
+      PopupSystem.FlowingText(tsmShopMoney, "+" + GetMoneyFormat(REWARD_AD));
     }
     if(requiredModule<MScreensSwitcher>().currentScreen == screenRoulete) {
-      PopupSystem.FlowingText(tsmMoneyPlus, "+" + GetMoneyFormat(10000));
+      PopupSystem.FlowingText(tsmMoneyPlus, "+" + GetMoneyFormat(REWARD_AD));
     }
     Destroy(shop.gameObject);
     shop = null;
