@@ -421,7 +421,7 @@ public class MGame_Slots: DockStation.Module {
     if(ch == null) {
       return ch;
     }
-    char[] list = ch.ToString().ToCharArray();
+    char[] list = ch.ToCharArray();
 
     //тут хранится результат
     StringBuilder s = new StringBuilder();
@@ -859,9 +859,7 @@ public class MGame_Slots: DockStation.Module {
     }
 
     public Sprite GetSpriteForBadgeType(BadgeType badgeType) {
-      Sprite result = null;
-      result = dicBadgeSprites[badgeType][UnityEngine.Random.Range(0, dicBadgeSprites[badgeType].Count)];
-      return result;
+      return dicBadgeSprites[badgeType][UnityEngine.Random.Range(0, dicBadgeSprites[badgeType].Count)];
     }
 
     public void CalculateWin() {
@@ -980,8 +978,7 @@ public class MGame_Slots: DockStation.Module {
               if(eqCount == 5) {
                 fiveFlag = true;
               }
-              int l = 0;
-              l = Rules.CalculateCollectionWin(betPerLine, eqCount, currentCollection.type);
+              int l = Rules.CalculateCollectionWin(betPerLine, eqCount, currentCollection.type);
               winSum += l;
               if(isDebug) {
                 Debug.LogFormat("FINAL – [w: {0}   col: {1}  wld: {2}   cT:{3}   win:{4}   total:{5}    before:{6}]", w, eqCount, wildCount, currentCollection.id, l, winSum, winSum);

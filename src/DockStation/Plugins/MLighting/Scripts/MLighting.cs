@@ -159,7 +159,7 @@ public class MLighting : DockStation.Module
         }
         else
         {
-            dPrograms.Add(id, (T)gameObject.AddComponent<T>());
+            dPrograms.Add(id, gameObject.AddComponent<T>());
             return true;
         }
 
