@@ -128,7 +128,6 @@ public static class Scene
         for (int i = 0; i < lamps.Length; i++)
         {
             lamps[i] = Child<MLighting_Flashlight_Image>(screen, "LRouletteLight " + i);
-            Set(lamps[i], "img", lamps[i].GetComponent<Image>());
         }
         lighting.lightingGroup = new[]
         {
